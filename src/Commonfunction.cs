@@ -75,9 +75,9 @@ namespace MySimpleTest.Common
         }
         public static string GetRandomStr()
         {
-            // The result depends on the current culture's date format and has only one-second
-            // resolution, so two calls in the same second give the same string.
-            return DateTime.Now.ToString().Replace(" ", "").Replace(":", "").Replace("-", "");
+            // The result depends on the current culture's date format (its separators are dropped)
+            // and has only one-second resolution, so two calls in the same second give the same string.
+            return DateTime.Now.ToString().Replace(" ", "").Replace(":", "").Replace("-", "").Replace("/", "");
 
         }
         public static string[] GetSeparateString(string str)
@@ -201,9 +201,7 @@ namespace MySimpleTest.Common
                                     "\" width=\"" + psdwidth
                                                   + "\" height=\"" + psdheight + "\" id=\"FlashMovie\">";
                         str += "<param name=\"movie\" value=\"SimpleTest_Images/" + filename + "\" />";
-                        // The inner embed uses the bare file name, while the object and param use
-                        // the SimpleTest_Images/ prefix.
-                        str += "<embed type=\"application/x-shockwave-flash\" src=\"" + filename
+                        str += "<embed type=\"application/x-shockwave-flash\" src=\"SimpleTest_Images/" + filename
                                                   + "\" width=\"" + psdwidth + "\" height=\"" + psdheight
                                                    + "\" name=\"FlashMovie\"></embed>";
                         str += "</object>";

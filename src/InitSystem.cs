@@ -116,10 +116,10 @@ namespace MySimpleTest.Common
                 apachePHPPath = "";
                 apachedir = Application.StartupPath + DotNetPath.GetPHPApachePath();
                 apachePHPPath = apachedir + "\\apache2\\bin\\Apache.exe";
-                apachedir = "-f " + apachedir + "\\etc\\httpd.conf";
+                apachedir = "-f \"" + apachedir + "\\etc\\httpd.conf\"";
                 mysqldir = Application.StartupPath + DotNetPath.GetPHPApachePath();
                 mysqldPHPPath = mysqldir + "\\mysql5\\bin\\mysqld-nt.exe";
-                mysqldir = "--defaults-file=" + mysqldir + "\\etc\\mysql.ini";
+                mysqldir = "--defaults-file=\"" + mysqldir + "\\etc\\mysql.ini\"";
                 //启动
                 try
                 {

@@ -193,6 +193,6 @@ namespace MySimpleTest.Common
         /// 显示图片大小
         /// </summary>
         public string max_height = "300";
-        public string shorten = "30";
+        public string shorten = "50";
     }
 }

@@ -413,7 +413,7 @@ namespace MySimpleTest.Common
                                 tempAllStr += "<input id=\"choose_" + (i + 1).ToString() + "_" + (t + 1).ToString() + "\" type=\"checkbox\"  onclick=\"javascript:CheckResult(1," + increase.ToString() + ")\" />";
                                 if (feedbackarray[t] != null)
                                 {
-                                    if (feedbackarray[t] != "")
+                                    if (feedbackarray[t] != "" && choose.tip == "1")
                                         tempAllStr += "<font title=\"" + feedbackarray[t] + "\">" + aarray[t] + "</font><br>";
                                     else
                                         tempAllStr += aarray[t] + "<br>";
@@ -658,9 +658,9 @@ namespace MySimpleTest.Common
                             //放置下拉列表
                             string comboxStr = "<select name=\"match_" + j + "_" + (h + 1).ToString() + "\" id=\"match_" + j + "_" + (h + 1).ToString() + "\"  onchange=\"javascript:CheckResult(4," + (i + 1).ToString() + ")\" >";
                             comboxStr += controlStr;
-                            if (match.tip == "1" && feedback[h] != "")
+                            if (match.tip == "1" && feedback[brandom[h]] != "")
                             {
-                                str2 += "<tr><td width=\"6%\">" + comboxStr + "</td><td  width=\"50%\"><font title=\"" + feedback[h] + "\">(" + (h + 1) + ")、" + aarray[brandom[h]] + "</font></td><td>" + match_array[h] + "、" + barray[h] + "</td></tr>";
+                                str2 += "<tr><td width=\"6%\">" + comboxStr + "</td><td  width=\"50%\"><font title=\"" + feedback[brandom[h]] + "\">(" + (h + 1) + ")、" + aarray[brandom[h]] + "</font></td><td>" + match_array[h] + "、" + barray[h] + "</td></tr>";
                             }
                             else
                             {
@@ -727,7 +727,7 @@ namespace MySimpleTest.Common
                         }
                         else
                         {
-                            tempAllStr += (j).ToString() + "、" + question.Tests[i].title.Replace("\r", "").Replace("\n", "").Replace("<br>","") + "(" + question.Tests[i].point + "分)<br>";
+                            tempAllStr += increase.ToString() + "、" + question.Tests[i].title.Replace("\r", "").Replace("\n", "").Replace("<br>","") + "(" + question.Tests[i].point + "分)<br>";
                         }
                         tempAllStr += "<textarea id=\"question_" + (i + 1).ToString() + "\"  onchange=\"javascript:CheckResult(5," + (i + 1) + ")\"></textarea>";
 
