@@ -10,6 +10,7 @@ namespace MySimpleTest
     /// </summary>
     public class EditTestForm : Form
     {
+        // in the order of Config.TestType
         private static readonly string[] answer_tips = {
             "答案：选项______1______选项______0（1为正确选项）",
             "答案：由题目中的______答案______生成（多个答案用,分隔）",
