@@ -522,9 +522,9 @@ namespace MySimpleTest.Common
                     continue;
                 }
                 string[] strs = spearator.Split(test.answer);
-                // A pair where both sides are blank invalidates the question. An even part count
-                // makes j + 1 run past the end and throw.
-                for (int j = 0; j < strs.Length; j += 2)
+                // A pair where both sides are blank invalidates the question. A lone last item
+                // without a partner is not a pair and is not checked.
+                for (int j = 0; j + 1 < strs.Length; j += 2)
                 {
                     if (strs[j].Trim() == "" && strs[j + 1].Trim() == "")
                     {

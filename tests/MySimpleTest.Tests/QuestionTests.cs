@@ -59,9 +59,9 @@ namespace MySimpleTest.Tests
             Assert.Equal(new[] { "a______b______c" }, fill.Tests.Select(t => t.title));
 
             ManageTest match = new ManageTest(Config.TestType.match);
-            match.Tests.AddRange(new[] { Q("a", " "), Q("b", "x______y______ ______ "), Q("c", "x______y______z______w") });
+            match.Tests.AddRange(new[] { Q("a", " "), Q("b", "x______y______ ______ "), Q("c", "x______y______z______w"), Q("d", "x______y______") });
             match.CheckMatch();
-            Assert.Equal(new[] { "c" }, match.Tests.Select(t => t.title));
+            Assert.Equal(new[] { "c", "d" }, match.Tests.Select(t => t.title));
         }
 
         [Fact]
