@@ -227,6 +227,7 @@ namespace MySimpleTest.Common
             AddALink addalink = null;
             addalink = new AddALink();
             addalink.ShowDialog();
+            addalink.Dispose();   // Link is a plain field and stays readable
             if (addalink.Link == "")
                 return "<a href=\"SimpleTest_Images/" + filename + "\" target=\"_blank\">" + Path.GetFileName(path) + "</a>";
             else

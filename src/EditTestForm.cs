@@ -166,7 +166,15 @@ namespace MySimpleTest
                 manager.CheckFill();
             else if (manager.Testtype == Config.TestType.match)
                 manager.CheckMatch();
-            manager.Save(path);
+            try
+            {
+                manager.Save(path);
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(this, "保存失败：" + e.Message, Text);
+                return;
+            }
             int shown = manager.edittest;
             manager.Load(path);
             manager.edittest = shown;

@@ -80,6 +80,7 @@ namespace MySimpleTest.Common
                         }
                         newstr = newstr + newvalue[newvalue.Length - 1];
                     }
+                    else newstr = oldstr;   // a template without the placeholder is copied as it is
                     // Replace removes every ".template" in the path, so "httpd.conf.template" is
                     // written as "httpd.conf".
                     filesdir = files[i].Replace(".template", "");
@@ -91,11 +92,11 @@ namespace MySimpleTest.Common
                     sw = null;
                     fs.Close();
                     fs = null;
-                    // The lock is created after each file is written, so it already exists after
-                    // the first template.
-                    fs = new FileStream(lockfile, FileMode.OpenOrCreate);
-                    fs.Close();
                 }
+                // The lock is created once every template is written, so a failure on a later
+                // template leaves it absent and the next start expands them all again.
+                fs = new FileStream(lockfile, FileMode.OpenOrCreate);
+                fs.Close();
             }
             return true;
         }
@@ -133,6 +134,7 @@ namespace MySimpleTest.Common
                     // Apache starts before mysqld. If starting mysqld throws, Apache keeps running
                     // and the method returns false.
                     apache.Start();
+                    apache.BeginOutputReadLine();   // drains the redirected output so the server never blocks on it
                     Process mysql = new Process();
                     mysql.StartInfo.FileName = mysqldPHPPath;
                     mysql.StartInfo.UseShellExecute = false;
@@ -141,6 +143,7 @@ namespace MySimpleTest.Common
                     mysql.StartInfo.Arguments = mysqldir;
                     mysql.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     mysql.Start();
+                    mysql.BeginOutputReadLine();
                     return true;
                 }
                 catch { return false; }

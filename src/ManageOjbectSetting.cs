@@ -63,21 +63,14 @@ namespace MySimpleTest.Common
         }
         public void Default()
         {
-            // Any failure to delete or recreate the file is swallowed, leaving whatever file state
-            // was reached.
-            try
+            // A failure to delete or recreate the file is thrown to the caller.
+            //如果存在配置文件，则删除文件
+            if (System.IO.File.Exists(path))
             {
-                //如果存在配置文件，则删除文件
-                if (System.IO.File.Exists(path))
-                {
-                    System.IO.File.Delete(path);
-                }
-                //创建新文件
-                NewXMLFile();
+                System.IO.File.Delete(path);
             }
-            catch
-            {
-            }
+            //创建新文件
+            NewXMLFile();
         }
         /// <summary>
         /// 读取对象配置文件的属性
@@ -135,17 +128,10 @@ namespace MySimpleTest.Common
         public void SaveObjectSetting()
         {
             //如果配置文件不存在，则新建
-            try
+            // A failure to create or write the file is thrown to the caller.
+            if (!System.IO.File.Exists(path))
             {
-                if (!System.IO.File.Exists(path))
-                {
-                    NewXMLFile();
-                }
-            }
-            catch
-            {
-                // If the file cannot be created, nothing is saved and no error is raised.
-                return;
+                NewXMLFile();
             }
             XmlDocument doc = new XmlDocument();
 
@@ -176,14 +162,7 @@ namespace MySimpleTest.Common
                 xnlTest[2].InnerText = this.shorten;
             }
             //保存
-            try
-            {
-                doc.Save(path);
-            }
-            catch
-            {
-
-            }
+            doc.Save(path);
         }
         /// <summary>
         /// 显示图片大小

@@ -215,15 +215,8 @@ namespace MySimpleTest.Common
                 element.AppendChild(back_correct_node);
                 element.AppendChild(back_error_node);
             }
-            try
-            {
-                // Write failures are swallowed, so the caller cannot tell whether the file
-                // changed.
-                document.Save(path);
-            }
-            catch
-            { 
-            }
+            // A write failure is thrown to the caller.
+            document.Save(path);
         }
 
         /// <summary>
@@ -271,13 +264,7 @@ namespace MySimpleTest.Common
             info.AppendChild(element5);
             info.AppendChild(element6);
             info.AppendChild(element7);
-            try
-            {
-                document.Save(path);
-            }
-            catch
-            {
-            }
+            document.Save(path);
         }
 
         /// <summary>

@@ -40,15 +40,29 @@ namespace MySimpleTest
                 setting.max_width = max_width.Text.Trim();
                 setting.max_height = max_height.Text.Trim();
                 setting.shorten = shorten.Text.Trim();
-                setting.SaveObjectSetting();
-                DialogResult = DialogResult.OK;
+                try
+                {
+                    setting.SaveObjectSetting();
+                    DialogResult = DialogResult.OK;
+                }
+                catch (Exception e)
+                {
+                    MessageBox.Show(this, "保存失败：" + e.Message, Text);
+                }
             };
             Button reset = new Button();
             reset.Text = "默认值";
             reset.SetBounds(120, 160, 80, 26);
             reset.Click += delegate
             {
-                setting.Default();
+                try
+                {
+                    setting.Default();
+                }
+                catch (Exception e)
+                {
+                    MessageBox.Show(this, "恢复默认值失败：" + e.Message, Text);
+                }
                 setting = new ManageOjbectSetting();
                 ShowSetting();
             };

@@ -52,6 +52,8 @@ namespace MySimpleTest.Common
             Destine_html = destin_html;
             sortTest = sort;
             publish_template = Application.StartupPath+DotNetPath.GetPath()+"\\Data\\Publish\\" + theme + "\\template.html";
+            if (!File.Exists(publish_template))
+                return;   // ToHtml reports the missing template
             fs = new FileStream(publish_template, FileMode.Open, FileAccess.Read);
             reader = new StreamReader(fs, System.Text.Encoding.Default);
             template_string = reader.ReadToEnd();
@@ -632,7 +634,7 @@ namespace MySimpleTest.Common
             return total_point;
         }
 
-        private static string JsString(string s)
+        internal static string JsString(string s)
         {
             if (s == null) return "";
             StringBuilder sb = new StringBuilder(s.Length);

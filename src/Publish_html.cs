@@ -73,6 +73,8 @@ namespace MySimpleTest.Common
             //读入模板
             publish_template = Application.StartupPath + DotNetPath.GetPath() + "\\Data\\Publish\\" + theme+ "\\template.html";
             
+            if (!File.Exists(publish_template))
+                return;   // ToHtml reports the missing template
             fs = new FileStream(publish_template, FileMode.Open, FileAccess.Read);
             reader = new StreamReader(fs, Encoding.Default);
             template_string = reader.ReadToEnd();
@@ -372,8 +374,8 @@ namespace MySimpleTest.Common
                     while (i < choose.Tests.Count)
                     {
                         //替换反馈信息
-                        choose_correct += ",\"" + choose.Tests[i].back_correct + "\"";
-                        choose_error += ",\"" + choose.Tests[i].back_error + "\"";
+                        choose_correct += ",\"" + PublishHTML.JsString(choose.Tests[i].back_correct) + "\"";
+                        choose_error += ",\"" + PublishHTML.JsString(choose.Tests[i].back_error) + "\"";
 
                         tempAllStr += "<div id=\"testdiv" + increase.ToString() + "\">" + increase.ToString() + "、" + choose.Tests[i].title.Replace("\n", "<br>") + "(" + choose.Tests[i].point + "分)<br>";
                         //遍历匹配
@@ -478,8 +480,8 @@ namespace MySimpleTest.Common
                     while (i < fill.Tests.Count)
                     {
                         //替换反馈信息
-                        fill_correct += ",\"" + fill.Tests[i].back_correct + "\"";
-                        fill_error += ",\"" + fill.Tests[i].back_error + "\"";
+                        fill_correct += ",\"" + PublishHTML.JsString(fill.Tests[i].back_correct) + "\"";
+                        fill_error += ",\"" + PublishHTML.JsString(fill.Tests[i].back_error) + "\"";
 
                         Regex contentRege = new Regex("______");
                         string[] contents = contentRege.Split(fill.Tests[i].title.Replace("\n", "<br>"));
@@ -497,7 +499,7 @@ namespace MySimpleTest.Common
                         string strarray = "";
 
                         for (int h = 0; h < answers.Length; h++)
-                            strarray += ",\'" + answers[h].Replace("，", ",") + "\'";
+                            strarray += ",\'" + PublishHTML.JsString(answers[h].Replace("，", ",")) + "\'";
 
                         strarray = "[" + strarray.Substring(1, strarray.Length - 1) + "]";
                         fill_answer += "," + strarray;
@@ -552,8 +554,8 @@ namespace MySimpleTest.Common
                     while (i < judge.Tests.Count)
                     {
                         //替换反馈信息
-                        judge_correct += ",\"" + judge.Tests[i].back_correct + "\"";
-                        judge_error += ",\"" + judge.Tests[i].back_error + "\"";
+                        judge_correct += ",\"" + PublishHTML.JsString(judge.Tests[i].back_correct) + "\"";
+                        judge_error += ",\"" + PublishHTML.JsString(judge.Tests[i].back_error) + "\"";
 
                         string feedback = judge.Tests[i].feedback;
                         judge_point += "," + judge.Tests[i].point;
@@ -616,8 +618,8 @@ namespace MySimpleTest.Common
                         match_point += "," + match.Tests[i].point.ToString();
                         //替换反馈信息
 
-                        match_correct += ",\"" + match.Tests[i].back_correct + "\"";
-                        match_error += ",\"" + match.Tests[i].back_error + "\"";
+                        match_correct += ",\"" + PublishHTML.JsString(match.Tests[i].back_correct) + "\"";
+                        match_error += ",\"" + PublishHTML.JsString(match.Tests[i].back_error) + "\"";
 
                         Regex contentRege = new Regex("______");
                         string[] contents = contentRege.Split(match.Tests[i].answer.Replace("\n", "<br>"));
@@ -715,8 +717,8 @@ namespace MySimpleTest.Common
                         //替换反馈信息
                         //问答题的反馈信息针对的是正确答案，单独处理
 
-                        question_correct += ",\"" + question.Tests[i].back_correct + "\"";
-                        question_error += ",\"" + question.Tests[i].back_error+ "\"";
+                        question_correct += ",\"" + PublishHTML.JsString(question.Tests[i].back_correct) + "\"";
+                        question_error += ",\"" + PublishHTML.JsString(question.Tests[i].back_error)+ "\"";
 
                         string feedback = question.Tests[i].feedback;
                         question_point += "," + question.Tests[i].point;
@@ -737,7 +739,7 @@ namespace MySimpleTest.Common
                         string filePath = Path.ChangeExtension(Destine_html, null);
                         filePath = Path.GetFileName(filePath) + ".files";
 
-                        question_answer += ",\'" + question.Tests[i].answer + "\'";
+                        question_answer += ",\'" + PublishHTML.JsString(question.Tests[i].answer) + "\'";
 
                         i++;
                         j++;

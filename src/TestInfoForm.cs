@@ -91,8 +91,15 @@ namespace MySimpleTest
                     (TextBox)school, memo, r1, r2, treeview, img, path, test.testname);
                 ok.Click += delegate
                 {
-                    manager.Save();
-                    DialogResult = DialogResult.OK;
+                    try
+                    {
+                        manager.Save();
+                        DialogResult = DialogResult.OK;
+                    }
+                    catch (Exception e)
+                    {
+                        MessageBox.Show(this, "保存失败：" + e.Message, Text);
+                    }
                 };
             }
         }

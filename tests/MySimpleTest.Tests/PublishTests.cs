@@ -79,6 +79,20 @@ namespace MySimpleTest.Tests
         }
 
         [Fact]
+        public void QuotesInAnswersAndMessagesStayInsideTheirScriptStrings()
+        {
+            string path = Folders.NewTest("引号");
+            Folders.Add(path, Config.TestType.fill, new Test("Hamlet was written by ______O'Neil______.", "O'Neil", "", "3", "适中", "No", "Right: \"yes\""));
+            Folders.Add(path, Config.TestType.question, Q("Who?", "It's Shakespeare", "5", "适中"));
+            string html = Path.Combine(output, "quotes.html");
+            Assert.True(PublishForm.Publish(path, html, false, "default"));
+            string page = File.ReadAllText(html);
+            Assert.Contains("fill_answer=[['O\\'Neil']]", page);
+            Assert.Contains("fill_correct=[\"Right: \\\"yes\\\"\"]", page);
+            Assert.Contains("question_answer=['It\\'s Shakespeare']", page);
+        }
+
+        [Fact]
         public void SortingPutsEasierQuestionsFirst()
         {
             string page = Publish("1", "1", true);

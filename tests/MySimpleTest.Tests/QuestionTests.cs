@@ -43,6 +43,9 @@ namespace MySimpleTest.Tests
             Assert.Equal("猫______喵______狗______汪", Loaded(path, Config.TestType.match).Tests.Single().answer);
             Assert.Equal("参考答案", Loaded(path, Config.TestType.question).Tests.Single().answer);
             Assert.Equal("题目", Loaded(path, Config.TestType.question).testname);
+
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read)) // locked: the save fails and says so
+                Assert.Throws<IOException>(() => Folders.Add(path, Config.TestType.judge, Q("锁住", "1")));
         }
 
         [Fact]

@@ -21,10 +21,12 @@ namespace MySimpleTest.Tests
             string dir = Path.Combine(Folders.Startup, "PHPApache");
             foreach (string file in new[] { "lock.lo", "etc/httpd.conf", "etc/mysql.ini" })
                 File.Delete(Path.Combine(dir, file));
+            File.WriteAllText(Path.Combine(dir, "etc/plain.conf.template"), "Listen 80\n");
             InitSystem init = new InitSystem();
             try
             {
                 Assert.True(init.IniPHPApache());
+                Assert.Equal("Listen 80\n", File.ReadAllText(Path.Combine(dir, "etc/plain.conf")));
                 string conf = File.ReadAllText(Path.Combine(dir, "etc/httpd.conf"));
                 Assert.DoesNotContain("%SimpleTest%", conf);
                 Assert.Contains("Listen 127.0.0.1:", conf);
@@ -49,6 +51,8 @@ namespace MySimpleTest.Tests
             }
             finally
             {
+                File.Delete(Path.Combine(dir, "etc/plain.conf.template"));
+                File.Delete(Path.Combine(dir, "etc/plain.conf"));
                 init.KillPHPApache();
                 foreach (Process p in Process.GetProcessesByName("mysqld-nt"))
                     p.Kill();

@@ -66,7 +66,8 @@ namespace MySimpleTest.Tests
             memo.Text = "新说明";
             r2.Checked = true;
 
-            new ManageEditTest(level, subject, name, teacher, school, memo, r1, r2, tree, img, path, "期中测试").Save();
+            ManageEditTest edit = new ManageEditTest(level, subject, name, teacher, school, memo, r1, r2, tree, img, path, "期中测试");
+            edit.Save();
 
             TreeNode node = tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Single();
             Assert.Equal("期末测试", node.Text);
@@ -76,6 +77,9 @@ namespace MySimpleTest.Tests
             Assert.Equal(new[] { "期末测试", "李老师", "2", "新说明", "二中", "1" },
                 new[] { test.testname, test.teachername, test.feedbackinfo, test.otherinfo, test.school, test.tip });
             Assert.Contains("李老师", ManageTeacher.ReadTeachers());
+
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read)) // locked: the save fails and says so
+                Assert.Throws<IOException>(() => edit.Save());
         }
 
         [Fact]
