@@ -102,9 +102,9 @@ namespace MySimpleTest.Common
         }
         public bool RunServer()
         {
-            // StartPHPApache only detects a process named Apache. If one exists, neither server is
+            // IsPHPApacheRunning only detects a process named Apache. If one exists, neither server is
             // started and false is returned, even when mysqld is not running.
-            if (!StartPHPApache())   //如果服务器没有启动则启动服务器
+            if (!IsPHPApacheRunning())   //如果服务器没有启动则启动服务器
             {
                 string apachePHPPath;
                 string apachedir;
@@ -153,7 +153,7 @@ namespace MySimpleTest.Common
         /// <summary>
         /// 查看服务器是否启动
         /// </summary>
-        public bool StartPHPApache()
+        public bool IsPHPApacheRunning()
         {
             System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcesses();
             foreach (System.Diagnostics.Process p in processes)

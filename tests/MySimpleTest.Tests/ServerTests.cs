@@ -40,14 +40,14 @@ namespace MySimpleTest.Tests
                 init.IniPHPApache();
 
                 Assert.True(init.RunServer());
-                Assert.True(Within(() => init.StartPHPApache()));
+                Assert.True(Within(() => init.IsPHPApacheRunning()));
                 Assert.True(Within(() => Process.GetProcessesByName("mysqld-nt").Length == 1));
                 Thread.Sleep(1500); // both have read their configuration and keep running
-                Assert.True(init.StartPHPApache());
+                Assert.True(init.IsPHPApacheRunning());
                 Assert.Single(Process.GetProcessesByName("mysqld-nt"));
                 init.KillPHPApache();
-                // a process that ends while the list is read makes StartPHPApache throw: read it again
-                Assert.True(Within(() => { try { return !init.StartPHPApache(); } catch (System.InvalidOperationException) { return false; } }));
+                // a process that ends while the list is read makes IsPHPApacheRunning throw: read it again
+                Assert.True(Within(() => { try { return !init.IsPHPApacheRunning(); } catch (System.InvalidOperationException) { return false; } }));
             }
             finally
             {
