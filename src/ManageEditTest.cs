@@ -8,11 +8,11 @@ namespace MySimpleTest.Common
     /// </summary>
     internal class ManageEditTest
     {
-        private TextBox comboBox_level;
-        private TextBox comboBox_subject;
+        private TextBox textbox_level;
+        private TextBox textbox_subject;
         private TextBox textbox_testname;
-        private TextBox comboBox_teacher;
-        private TextBox comboBox_school;
+        private TextBox textbox_teacher;
+        private TextBox textbox_school;
         private TextBox textbox_memo;
         private CheckBox r1;
         private CheckBox r2;
@@ -29,14 +29,14 @@ namespace MySimpleTest.Common
         /// </summary>
         private string prev_testname = "";
 
-        public ManageEditTest(TextBox comboBox_level, TextBox comboBox_subject, TextBox textbox_testname,
-            TextBox comboBox_teacher, TextBox comboBox_school, TextBox textbox_memo,
+        public ManageEditTest(TextBox textbox_level, TextBox textbox_subject, TextBox textbox_testname,
+            TextBox textbox_teacher, TextBox textbox_school, TextBox textbox_memo,
             CheckBox r1, CheckBox r2, TreeView treeview, TextBox textbox_img, string xml_path, string prev_testname)
         {
-            this.comboBox_teacher = comboBox_teacher;
-            this.comboBox_subject = comboBox_subject;
-            this.comboBox_school = comboBox_school;
-            this.comboBox_level = comboBox_level;
+            this.textbox_teacher = textbox_teacher;
+            this.textbox_subject = textbox_subject;
+            this.textbox_school = textbox_school;
+            this.textbox_level = textbox_level;
             this.textbox_memo = textbox_memo;
             this.textbox_testname = textbox_testname;
             this.r1 = r1;
@@ -72,9 +72,9 @@ namespace MySimpleTest.Common
 
             memo = textbox_memo.Text;
 
-            school = comboBox_school.Text;
+            school = textbox_school.Text;
 
-            teacher = comboBox_teacher.Text;
+            teacher = textbox_teacher.Text;
 
             testname = textbox_testname.Text;
             // Saves the fields as typed, not trimmed; only the teacher and school list entries are
@@ -84,7 +84,7 @@ namespace MySimpleTest.Common
             ManageTestBank testBankMgr = new ManageTestBank();
             // Renames the bank entry from prev_testname to the name now in the box, under the
             // level and subject as typed.
-            testBankMgr.ModifyTestBank(comboBox_level.Text, comboBox_subject.Text,
+            testBankMgr.ModifyTestBank(textbox_level.Text, textbox_subject.Text,
                 prev_testname, textbox_testname.Text);
 
             // 存储教师列表和学校列表
@@ -99,7 +99,7 @@ namespace MySimpleTest.Common
             {
                 treeview.Nodes.Clear();
                 testBankMgr.LoadTreeView(treeview);
-                testBankMgr.ShowATest(treeview, comboBox_level.Text, comboBox_subject.Text);
+                testBankMgr.ShowATest(treeview, textbox_level.Text, textbox_subject.Text);
             }
         }
 
@@ -108,10 +108,10 @@ namespace MySimpleTest.Common
         {
             string item = "";
 
-            if (comboBox_teacher == null) return;
-            if (comboBox_teacher.Text.Trim() != "")
+            if (textbox_teacher == null) return;
+            if (textbox_teacher.Text.Trim() != "")
             {
-                item = comboBox_teacher.Text.Trim();
+                item = textbox_teacher.Text.Trim();
                 // Line breaks are removed so a multi-line box still gives one list entry.
                 item = item.Replace('\r'.ToString(), "");
                 item = item.Replace('\n'.ToString(), "");
@@ -124,10 +124,10 @@ namespace MySimpleTest.Common
         {
             string item = "";
 
-            if (comboBox_school == null) return;
-            if (comboBox_school.Text.Trim() != "")
+            if (textbox_school == null) return;
+            if (textbox_school.Text.Trim() != "")
             {
-                item = comboBox_school.Text.Trim();
+                item = textbox_school.Text.Trim();
                 item = item.Replace('\r'.ToString(), "");
                 item = item.Replace('\n'.ToString(), "");
                 ManageSchool.AddSchool(item);
