@@ -163,9 +163,9 @@ namespace MySimpleTest.Common
                     // result may still exceed the limits.
                     if (width > maxwidth || height > maxheight)
                     {
-                        int toww = (int)(width * shorten / 100);
-                        int hh = (int)(height * shorten / 100);
-                        str = " width=\"" + toww + "\" height=\"" + hh + "\"";
+                        int scaledwidth = (int)(width * shorten / 100);
+                        int scaledheight = (int)(height * shorten / 100);
+                        str = " width=\"" + scaledwidth + "\" height=\"" + scaledheight + "\"";
                     }
                     str = "<img src=\"SimpleTest_Images/" + filename + "\"" + str + ">";
                     return str;
@@ -193,16 +193,16 @@ namespace MySimpleTest.Common
                     // any unknown type.
                     try
                     {
-                        SwfDotNet.IO.SwfReader swfheader = new SwfDotNet.IO.SwfReader(path, false);
-                        SwfDotNet.IO.SwfHeader header = swfheader.ReadSwfHeader();
-                        int psdwidth = header.Width;
-                        int psdheight = header.Height;
+                        SwfDotNet.IO.SwfReader swfreader = new SwfDotNet.IO.SwfReader(path, false);
+                        SwfDotNet.IO.SwfHeader header = swfreader.ReadSwfHeader();
+                        int swfwidth = header.Width;
+                        int swfheight = header.Height;
                         str = "<object type=\"application/x-shockwave-flash\" data=\"SimpleTest_Images/" + filename +
-                                    "\" width=\"" + psdwidth
-                                                  + "\" height=\"" + psdheight + "\" id=\"FlashMovie\">";
+                                    "\" width=\"" + swfwidth
+                                                  + "\" height=\"" + swfheight + "\" id=\"FlashMovie\">";
                         str += "<param name=\"movie\" value=\"SimpleTest_Images/" + filename + "\" />";
                         str += "<embed type=\"application/x-shockwave-flash\" src=\"SimpleTest_Images/" + filename
-                                                  + "\" width=\"" + psdwidth + "\" height=\"" + psdheight
+                                                  + "\" width=\"" + swfwidth + "\" height=\"" + swfheight
                                                    + "\" name=\"FlashMovie\"></embed>";
                         str += "</object>";
                         return str;
@@ -279,23 +279,23 @@ namespace MySimpleTest.Common
             }
 
             int lastindex = -1;
-            int xxx;
-            bool isexit;
+            int slot;
+            bool isused;
             // Finds the smallest value in 0..num-1 that is absent from the first num-1 slots;
             // exactly one exists because those slots hold distinct values.
             for (i = 0; i < num; i++)
             {
                 lastindex = i;
-                isexit = false;
-                for (xxx = 0; xxx < num - 1; xxx++)
+                isused = false;
+                for (slot = 0; slot < num - 1; slot++)
                 {
-                    if (Rnum[xxx] == lastindex)
+                    if (Rnum[slot] == lastindex)
                     {
-                        isexit = true;
+                        isused = true;
                         break;
                     }
                 }
-                if (!isexit)
+                if (!isused)
                 {
                     break;
                 }

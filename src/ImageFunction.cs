@@ -16,7 +16,7 @@ namespace MySimpleTest.Common
         /// </summary>
         /// <param name="path">题库的路径</param>
         /// <returns>图片的数组</returns>
-        public ArrayList GetImageFormXML(string path)
+        public ArrayList GetImageFromXML(string path)
         {
             //创建一个数组来储存图片的文件名
             ArrayList images = new ArrayList();

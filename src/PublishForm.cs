@@ -67,7 +67,7 @@ namespace MySimpleTest
             string media = Application.StartupPath + Config.publish_fold;
             ImageFunction images = new ImageFunction();
             ArrayList have = Directory.Exists(media) ? images.GetImageFromDirectory(media) : new ArrayList();
-            foreach (string name in images.GetImageFormXML(testfile))
+            foreach (string name in images.GetImageFromXML(testfile))
             {
                 if (have.Contains(name))
                     File.Copy(media + name, Path.Combine(files, name), true);
