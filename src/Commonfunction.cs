@@ -95,7 +95,6 @@ namespace MySimpleTest.Common
             string[] music = { ".mp3", ".wma", ".wav" };
             string swf = ".swf";
             string ext;
-            filetypes ft;
             // A null path makes ToLower throw, and the catch reports otherfile. Matching is
             // case-insensitive because ext is lowered.
             try
@@ -105,30 +104,26 @@ namespace MySimpleTest.Common
                 {
                     if (i == ext)
                     {
-                        ft = filetypes.imgfile;
-                        return ft;
+                        return filetypes.imgfile;
                     }
                 }
                 foreach (string i in music)
                 {
                     if (i == ext)
                     {
-                        ft = filetypes.musicfile;
-                        return ft;
+                        return filetypes.musicfile;
                     }
                 }
                 if (ext == swf)
                 {
-                    ft = filetypes.swffile;
-                    return ft;
+                    return filetypes.swffile;
                 }
-                ft = filetypes.otherfile;
+                return filetypes.otherfile;
             }
             catch
             {
                 return filetypes.otherfile;
             }
-            return ft;
         }
 
         public static string SetFileInfo(string path, ManageOjbectSetting manageobjectsetting, string filename)
@@ -224,8 +219,7 @@ namespace MySimpleTest.Common
         /// </summary>
         public static string AddALinkStr(string filename, string path)
         {
-            AddALink addalink = null;
-            addalink = new AddALink();
+            AddALink addalink = new AddALink();
             addalink.ShowDialog();
             addalink.Dispose();   // Link is a plain field and stays readable
             if (addalink.Link == "")

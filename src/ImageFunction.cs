@@ -41,14 +41,13 @@ namespace MySimpleTest.Common
             //先获得选择题题库中的图片
             if (manageChoose.GetLength() != 0)
             {
-                ArrayList imagetemp = new ArrayList();
                 // Question text and answer are joined, so references in both are collected.
                 // Results are appended in type order choose, fill, judge, match, question, and
                 // duplicates are kept.
                 foreach (Test t in manageChoose.Tests)
                 {
                     //获得每个题库的题目和答案记录里面的图片
-                    imagetemp = GetImageFromString(t.title + t.answer);
+                    ArrayList imagetemp = GetImageFromString(t.title + t.answer);
                     //把图片加入到总数组中
                     if(imagetemp != null)
                     {
@@ -61,11 +60,10 @@ namespace MySimpleTest.Common
             }
             if (manageFill.GetLength() != 0)
             {
-                ArrayList imagetemp = new ArrayList();
                 foreach (Test t in manageFill.Tests)
                 {
                     //获得每个题库的题目和答案记录里面的图片
-                    imagetemp = GetImageFromString(t.title + t.answer);
+                    ArrayList imagetemp = GetImageFromString(t.title + t.answer);
                     //把图片加入到总数组中
                     if (imagetemp != null)
                     {
@@ -78,11 +76,10 @@ namespace MySimpleTest.Common
             }
             if (manageJudge.GetLength() != 0)
             {
-                ArrayList imagetemp = new ArrayList();
                 foreach (Test t in manageJudge.Tests)
                 {
                     //获得每个题库的题目和答案记录里面的图片
-                    imagetemp = GetImageFromString(t.title + t.answer);
+                    ArrayList imagetemp = GetImageFromString(t.title + t.answer);
                     //把图片加入到总数组中
                     if (imagetemp != null)
                     {
@@ -95,11 +92,10 @@ namespace MySimpleTest.Common
             }
             if (manageMatch.GetLength() != 0)
             {
-                ArrayList imagetemp = new ArrayList();
                 foreach (Test t in manageMatch.Tests)
                 {
                     //获得每个题库的题目和答案记录里面的图片
-                    imagetemp = GetImageFromString(t.title + t.answer);
+                    ArrayList imagetemp = GetImageFromString(t.title + t.answer);
                     //把图片加入到总数组中
                     if (imagetemp != null)
                     {
@@ -112,11 +108,10 @@ namespace MySimpleTest.Common
             }
             if (manageQuestion.GetLength() != 0)
             {
-                ArrayList imagetemp = new ArrayList();
                 foreach (Test t in manageQuestion.Tests)
                 {
                     //获得每个题库的题目和答案记录里面的图片
-                    imagetemp = GetImageFromString(t.title + t.answer);
+                    ArrayList imagetemp = GetImageFromString(t.title + t.answer);
                     //把图片加入到总数组中
                     if (imagetemp != null)
                     {
@@ -144,7 +139,6 @@ namespace MySimpleTest.Common
             foreach (string fileName in Directory.GetFiles(directory, "*.*"))
             {
                 string tempStr = System.IO.Path.GetFileName(fileName);
-                string imageExt = System.IO.Path.GetExtension(fileName);
                 if (tempStr != null)
                 {
                     if (tempStr != "")

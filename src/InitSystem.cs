@@ -111,10 +111,6 @@ namespace MySimpleTest.Common
                 string mysqldPHPPath;
                 string mysqldir;
 
-                apachedir = "";
-                mysqldir = "";
-                mysqldPHPPath = "";
-                apachePHPPath = "";
                 apachedir = Application.StartupPath + DotNetPath.GetPHPApachePath();
                 apachePHPPath = apachedir + "\\apache2\\bin\\Apache.exe";
                 apachedir = "-f \"" + apachedir + "\\etc\\httpd.conf\"";

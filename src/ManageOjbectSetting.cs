@@ -93,9 +93,8 @@ namespace MySimpleTest.Common
             XmlNode xnRoot = doc.DocumentElement;
 
             //得到根目录的节点
-            XmlNode xn = null;
             //读取sound的设置
-            xn = xnRoot.SelectSingleNode("sound");
+            XmlNode xn = xnRoot.SelectSingleNode("sound");
             // If the file has no sound element, xn is null and this line throws.
             XmlNodeList xnlTest = xn.ChildNodes;
             // Children are read by position, not by name: autoplay must be first and visible
@@ -141,9 +140,8 @@ namespace MySimpleTest.Common
             XmlNode xnRoot = doc.DocumentElement;
 
             //得到根目录的节点
-            XmlNode xn = null;
             //保存sound的设置
-            xn = xnRoot.SelectSingleNode("sound");
+            XmlNode xn = xnRoot.SelectSingleNode("sound");
             XmlNodeList xnlTest = xn.ChildNodes;
             if (xnlTest.Count == 2)
             {

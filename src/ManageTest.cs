@@ -63,10 +63,10 @@ namespace MySimpleTest.Common
             testname = nodes[0].InnerText.Replace('\r'.ToString(), "").Replace('\n'.ToString(), "");
             teachername = nodes[1].InnerText.Replace('\r'.ToString(), "").Replace('\n'.ToString(), "");
             feedbackinfo = nodes[2].InnerText.Replace('\r'.ToString(), "").Replace('\n'.ToString(), "");
-            otherinfo = nodes[3].InnerText.Replace('\r'.ToString(), "").Replace('\n'.ToString(), ""); ;
-            school = nodes[4].InnerText.Replace('\r'.ToString(), "").Replace('\n'.ToString(), ""); ;
-            tip = nodes[5].InnerText.Replace('\r'.ToString(), "").Replace('\n'.ToString(), ""); ;
-            backgraphics = nodes[6].InnerText.Replace('\r'.ToString(), "").Replace('\n'.ToString(), ""); ;
+            otherinfo = nodes[3].InnerText.Replace('\r'.ToString(), "").Replace('\n'.ToString(), "");
+            school = nodes[4].InnerText.Replace('\r'.ToString(), "").Replace('\n'.ToString(), "");
+            tip = nodes[5].InnerText.Replace('\r'.ToString(), "").Replace('\n'.ToString(), "");
+            backgraphics = nodes[6].InnerText.Replace('\r'.ToString(), "").Replace('\n'.ToString(), "");
             XmlNode type_root = null;
             switch (type)
             {
@@ -238,8 +238,7 @@ namespace MySimpleTest.Common
             XmlDocument document = new XmlDocument();
             document.Load(path);
             XmlNode dm = document.DocumentElement;
-            XmlNode info = null;
-            info = dm.SelectSingleNode("Info");
+            XmlNode info = dm.SelectSingleNode("Info");
             // The whole Info section is replaced, and the element order below is the positional
             // order Load depends on.
             info.RemoveAll();

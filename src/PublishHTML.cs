@@ -346,7 +346,7 @@ namespace MySimpleTest.Common
                         string[] str_a = myRegex.Split(choose.Tests[i].answer.Replace('\n'.ToString(), "<br>"));
                         string[] str = new string[str_a.Length / 2];
                         string[] str2 = new string[str_a.Length / 2];
-                        choose_point += "," + choose.Tests[i].point.ToString();
+                        choose_point += "," + choose.Tests[i].point;
                         string ch_answer = "";
                         for (int j = 0; j < str_a.Length / 2; j++)
                         {
@@ -424,7 +424,7 @@ namespace MySimpleTest.Common
                         string[] str = new string[str_a.Length / 2 + 1];
                         string[] str2 = new string[str_a.Length / 2];
                         str[0] = str_a[0];
-                        fill_point += "," + fill.Tests[i].point.ToString();
+                        fill_point += "," + fill.Tests[i].point;
                         for (int j = 1; j <= str2.Length; j++)
                         {
                             str[j] = str_a[2 * j];
@@ -514,7 +514,7 @@ namespace MySimpleTest.Common
                 {
                     while(i<match.Tests.Count)
                     {
-                        match_point += "," + match.Tests[i].point.ToString();
+                        match_point += "," + match.Tests[i].point;
                         match_correct += ",\"" + JsString(match.Tests[i].back_correct) + "\"";
                         match_error += ",\"" + JsString(match.Tests[i].back_error) + "\"";
                         myRegex = new Regex("______");

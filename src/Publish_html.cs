@@ -384,7 +384,7 @@ namespace MySimpleTest.Common
                         string[] aarray = new string[contents.Length / 2];
                         string[] barray = new string[contents.Length / 2];
 
-                        choose_point += "," + choose.Tests[i].point.ToString();
+                        choose_point += "," + choose.Tests[i].point;
                         string strarray = "";
                         for (int t = 0; t < contents.Length / 2; t++)
                         {
@@ -437,9 +437,6 @@ namespace MySimpleTest.Common
                             }
                         }
 
-                        string filePath = Path.ChangeExtension(Destine_html, null);
-                        filePath = Path.GetFileName(filePath) + ".files";
-
                         tempAllStr += "<div style='display:none' id=choose_div_" + (i + 1) + "><br></div>";
                         i++;
                         j++;
@@ -489,7 +486,7 @@ namespace MySimpleTest.Common
                         string[] answers = new string[contents.Length / 2];
                         contents2[0] = contents[0];
 
-                        fill_point += "," + fill.Tests[i].point.ToString();
+                        fill_point += "," + fill.Tests[i].point;
 
                         for (int h = 1; h <= answers.Length; h++)
                         {
@@ -511,9 +508,6 @@ namespace MySimpleTest.Common
                             questionStr += "<input id=\"fill_" + (i + 1).ToString() + "_" + h.ToString() + "\" type=\"text\"  onchange=\"javascript:CheckResult(2," + (i + 1) + ")\" />" + contents2[h];
                         }
                         tempAllStr += "<div id=\"testdiv" + increase.ToString() + "\">" + increase.ToString() + "、" + questionStr + "(" + fill.Tests[i].point + "分)";
-
-                        string filePath = Path.ChangeExtension(Destine_html, null);
-                        filePath = Path.GetFileName(filePath) + ".files";
 
                         //填充到页面
                         tempAllStr += "<div style='display:none' id=fill_div_" + (i + 1) + "></div><br>";
@@ -572,9 +566,6 @@ namespace MySimpleTest.Common
                         tempAllStr += "<input id=\"judge_" + (i + 1).ToString() + "_1\" type=\"radio\" name=\"judge_" + i.ToString() + "\" onclick=\"javascript:CheckResult(3," + (i + 1).ToString() + ")\" />正确    ";
                         tempAllStr += "<input id=\"judge_" + (i + 1).ToString() + "_2\" type=\"radio\" name=\"judge_" + i.ToString() + "\" onclick=\"javascript:CheckResult(3," + (i + 1).ToString() + ")\" />错误";
 
-                        string filePath = Path.ChangeExtension(Destine_html, null);
-                        filePath = Path.GetFileName(filePath) + ".files";
-
                         //填充到页面
                         tempAllStr += "<div style='display:none' id=judge_div_" + (i + 1) + "></div><br>";
 
@@ -615,7 +606,7 @@ namespace MySimpleTest.Common
                     while (i < match.Tests.Count)
                     {
                         //保存score_match[i]
-                        match_point += "," + match.Tests[i].point.ToString();
+                        match_point += "," + match.Tests[i].point;
                         //替换反馈信息
 
                         match_correct += ",\"" + PublishHTML.JsString(match.Tests[i].back_correct) + "\"";
@@ -673,9 +664,6 @@ namespace MySimpleTest.Common
 
                         tempAllStr += "<div id=\"testdiv" + increase.ToString() + "\">" + increase.ToString() + "、" + match.Tests[i].title.Replace("\n", "<br>") + "(" + match.Tests[i].point + "分)<br>";
                         tempAllStr += str2;
-
-                        string filePath = Path.ChangeExtension(Destine_html, null);
-                        filePath = Path.GetFileName(filePath) + ".files";
 
                         //填充到页面
                         tempAllStr += "<div style='display:none' id=match_div_" + (i + 1).ToString() + "></div>";
@@ -735,9 +723,6 @@ namespace MySimpleTest.Common
 
                         tempAllStr += "<div style='display:none' id=\"question_div_" + (i + 1) + "\"></div><br>";
                         
-
-                        string filePath = Path.ChangeExtension(Destine_html, null);
-                        filePath = Path.GetFileName(filePath) + ".files";
 
                         question_answer += ",\'" + PublishHTML.JsString(question.Tests[i].answer) + "\'";
 
