@@ -90,11 +90,6 @@ namespace MySimpleTest.Common
             }
             XmlNodeList test_list = type_root.ChildNodes;
             string title, answer, feedback, point, difficlut,back_correct,back_error;
-            point = "0";
-            back_correct = "";
-            back_error = "";
-            difficlut = "";
-            feedback = "";
             foreach (XmlNode node in test_list)
             {
                 // Each question's fields are read by sibling position in the order Save writes

@@ -368,7 +368,6 @@ namespace MySimpleTest.Common
                 if (tempSplite.Length != 2) return false;
 
                 int i = 0;
-                int j = i + 1;
                 if (choose.Tests.Count >= 1)
                 {
                     while (i < choose.Tests.Count)
@@ -439,7 +438,6 @@ namespace MySimpleTest.Common
 
                         tempAllStr += "<div style='display:none' id=choose_div_" + (i + 1) + "><br></div>";
                         i++;
-                        j++;
                         increase++;
                     }
                     //对test_correct，test_error  test_point  test_answer做一个特殊处理
@@ -471,7 +469,6 @@ namespace MySimpleTest.Common
                 if (tempSplite.Length != 2) return false;
 
                 int i = 0;
-                int j = i + 1;
                 if (fill.Tests.Count >= 1)
                 {
                     while (i < fill.Tests.Count)
@@ -513,7 +510,6 @@ namespace MySimpleTest.Common
                         tempAllStr += "<div style='display:none' id=fill_div_" + (i + 1) + "></div><br>";
 
                         i++;
-                        j++;
                         increase++;
                     }
                     fill_correct = "var fill_correct=new Array();fill_correct=[" + fill_correct.Substring(1, fill_correct.Length - 1) + "];";
@@ -542,7 +538,6 @@ namespace MySimpleTest.Common
                 if (tempSplite.Length != 2) return false;
 
                 int i = 0;
-                int j = i + 1;
                 if (judge.Tests.Count >= 1)
                 {
                     while (i < judge.Tests.Count)
@@ -572,7 +567,6 @@ namespace MySimpleTest.Common
                         judge_answer += ",'" + judge.Tests[i].answer + "'";
 
                         i++;
-                        j++;
                         increase++;
                     }
                     judge_correct = "var judge_correct=new Array();judge_correct=[" + judge_correct.Substring(1, judge_correct.Length - 1) + "];";
@@ -697,7 +691,6 @@ namespace MySimpleTest.Common
                 if (tempSplite.Length != 2) return false;
 
                 int i = 0;
-                int j = i + 1;
                 if (question.Tests.Count >= 1)
                 {
                     while (i < question.Tests.Count)
@@ -727,7 +720,6 @@ namespace MySimpleTest.Common
                         question_answer += ",\'" + PublishHTML.JsString(question.Tests[i].answer) + "\'";
 
                         i++;
-                        j++;
                         increase++;
                     }
                     //对test_correct，test_error  test_point  test_answer做一个特殊处理
